@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Management;
 using System.Net;
@@ -37,6 +38,11 @@ namespace Brametra.common
         {
             get;
             set;
+        }
+
+        public static string UPDATE_URL
+        {
+            get { return ConfigurationManager.AppSettings["UpdateUrl"]; }
         }
 
         public static void CheckInfo()
@@ -140,7 +146,7 @@ namespace Brametra.common
             string url = @"https://update.example:9301/ucheck/230804/AQIBSERIAL_PLACEHOLDERVOLUME_PLACEHOLDER==";
 
             WebRequest req = WebRequest.Create(url);
-            req = WebRequest.Create(new Uri("https://update.example/ucheck" + param));
+            req = WebRequest.Create(new Uri(UPDATE_URL + "/ucheck" + param));
             req.Method = "GET";
 
             Dictionary<string, string> newFileInfo = new Dictionary<string, string>();
