@@ -15,6 +15,7 @@ namespace Brametra.Tests
         static readonly string Ini = Path.Combine(Dir, "KEEA.ini");
         static readonly string Offered = Path.Combine(Path.GetTempPath(), "update.bin");
         static readonly string Fetched = Path.Combine(Dir, "update.bin");
+        static string requests;  // what the server was asked in the last run
 
         public LauncherTests()
         {
@@ -36,9 +37,8 @@ namespace Brametra.Tests
         }
 
         // Starts the program with KEEA.ini holding keea (none when null) and UpdateUrl on port; returns
-        // what the program and the main program printed, and in requests what the server was asked.
-        // whileRunning acts while the program runs.
-        static string Run(string keea, string offered, out string requests, int port = 18301, Action whileRunning = null)
+        // what the program and the main program printed. whileRunning acts while the program runs.
+        static string Run(string keea, string offered, int port = 18301, Action whileRunning = null)
         {
             File.Delete(Ini);
             if (keea != null)
@@ -50,29 +50,29 @@ namespace Brametra.Tests
             server.StandardOutput.ReadLine();
             Process app = Start("mono", "Brametra.exe");
             whileRunning?.Invoke();
-            string output = app.StandardOutput.ReadToEnd();
-            app.WaitForExit();
+            bool ended = app.WaitForExit(60000);
             server.Kill();
+            if (!ended)
+                app.Kill();
+            Assert.True(ended, "Brametra.exe still runs");
             requests = server.StandardOutput.ReadToEnd();
-            return output;
+            return app.StandardOutput.ReadToEnd();
         }
 
         [Fact]
         public void StartUpSendsTheIniSerialAndVersionWithTheVolumeSerial()
         {
-            string requests;
-            Run("SeralNumber=SN1234\r\nMINORVERSION=" + Newest + "\r\n", Offered, out requests);
+            Run("SeralNumber=SN1234\r\nMINORVERSION=" + Newest + "\r\n", Offered);
             Assert.Matches("GET /ucheck/" + Newest + "/AQIBSN1234[0-9A-F]{8}==", requests);
 
-            Run(null, Offered, out requests);
+            Run(null, Offered);
             Assert.Contains("GET /ucheck/230804/AQIBSERIAL_PLACEHOLDERVOLUME_PLACEHOLDER==", requests);
         }
 
         [Fact]
         public void NoNewerVersionStartsTheMainProgram()
         {
-            string requests;
-            string output = Run("MINORVERSION=" + Newest + "\r\n", Offered, out requests);
+            string output = Run("MINORVERSION=" + Newest + "\r\n", Offered);
             Assert.Contains(MainStarted, output);
             Assert.False(File.Exists(Fetched));
         }
@@ -80,8 +80,7 @@ namespace Brametra.Tests
         [Fact]
         public void NewerVersionIsFetchedAndRecordedThenTheMainProgramStarts()
         {
-            string requests;
-            string output = Run("MINORVERSION=230804\r\n", Offered, out requests);
+            string output = Run("MINORVERSION=230804\r\n", Offered);
             Assert.Equal(File.ReadAllBytes(Offered), File.ReadAllBytes(Fetched));
             Assert.Contains("MINORVERSION=" + Newest, File.ReadAllText(Ini));
             Assert.Contains(MainStarted, output);
@@ -90,8 +89,7 @@ namespace Brametra.Tests
         [Fact]
         public void UpdateMissingOnTheServerIsNotRecordedAndTheMainProgramStarts()
         {
-            string requests;
-            string output = Run("MINORVERSION=230804\r\n", Path.Combine(Dir, "missing.bin"), out requests);
+            string output = Run("MINORVERSION=230804\r\n", Path.Combine(Dir, "missing.bin"));
             Assert.Contains("HEAD /missing.bin", requests);
             Assert.Contains("MINORVERSION=230804", File.ReadAllText(Ini));
             Assert.Contains(MainStarted, output);
@@ -100,13 +98,14 @@ namespace Brametra.Tests
         [Fact]
         public void UnreachableServerIsReportedAndTheMainProgramStarts()
         {
-            string requests;
-            string output = Run("MINORVERSION=230804\r\n", Offered, out requests, 18302, () =>
+            bool shown = false;
+            string output = Run("MINORVERSION=230804\r\n", Offered, 18302, () =>
             {
                 // The error message's OK button, answered with Return.
-                Assert.True(Start("xdotool", "search --sync --onlyvisible --name ^OK$").WaitForExit(60000));
+                shown = Start("xdotool", "search --sync --onlyvisible --name ^OK$").WaitForExit(60000);
                 Start("xdotool", "key Return").WaitForExit();
             });
+            Assert.True(shown);
             Assert.Contains(MainStarted, output);
         }
     }
