@@ -143,10 +143,8 @@ namespace Brametra.common
         private static Dictionary<string, string> checkVersion2()
         {
             string param = "/" + MINOR_VER + "/AQIB" + KEC_SN + HDD_SN + "==";
-            string url = @"https://update.example:9301/ucheck/230804/AQIBSERIAL_PLACEHOLDERVOLUME_PLACEHOLDER==";
 
-            WebRequest req = WebRequest.Create(url);
-            req = WebRequest.Create(new Uri(UPDATE_URL + "/ucheck" + param));
+            WebRequest req = WebRequest.Create(new Uri(UPDATE_URL + "/ucheck" + param));
             req.Method = "GET";
 
             Dictionary<string, string> newFileInfo = new Dictionary<string, string>();
