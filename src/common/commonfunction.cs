@@ -5,7 +5,6 @@ using System.Configuration;
 using System.IO;
 using System.Management;
 using System.Net;
-using System.Net.Http;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
@@ -113,8 +112,6 @@ namespace Brametra.common
             WebRequest req = WebRequest.Create(url);
 
             req.Method = "POST";
-
-            StringContent cont = new StringContent("kec_sn=SERIAL_PLACEHOLDER&hdd_sn=VOLUME_PLACEHOLDER&minor_ver=230804", Encoding.UTF8, "application/json");
 
             string postData = "kec_sn=SERIAL_PLACEHOLDER&hdd_sn=VOLUME_PLACEHOLDER&minor_ver=230804";
 
