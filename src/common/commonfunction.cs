@@ -166,13 +166,13 @@ namespace Brametra.common
                             foreach (KeyValuePair<string, JToken> data in obj)
                             {
                                 Console.WriteLine(data.Key + "~" + data.Value);
-                                newFileInfo.Add(data.Key.ToString(), data.Value.ToString());
+                                newFileInfo.Add(data.Key, data.Value.ToString());
                             }
                         }
                     }
                 }
             }
-            catch (Exception e1)
+            catch (Exception)
             {
                 MessageBox.Show("신규 버전 확인 중 오류가 발생하였습니다.");
             }
